@@ -1,0 +1,13 @@
+using Zalvotia.Ics.CuringRoom.Enums;
+
+namespace Zalvotia.Ics.CuringRoom.Alerts.Dtos;
+
+public class CreateUpdateCuringRoomAlertRecordDto
+{
+    public Guid ClientId { get; set; }
+    public Guid AlertId { get; set; }
+    public CuringRoomAlertType AlertType { get; set; }
+    public double MaxAlertValue { get; set; }
+    public DateTime BeginTime { get; set; }
+    public DateTime EndTime { get; set; }
+}

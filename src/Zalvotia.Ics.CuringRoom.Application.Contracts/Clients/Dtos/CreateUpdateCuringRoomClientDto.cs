@@ -1,0 +1,11 @@
+namespace Zalvotia.Ics.CuringRoom.Clients.Dtos;
+
+public class CreateUpdateCuringRoomClientDto
+{
+    public string Name { get; set; }
+    public string DeviceNo { get; set; }
+    public string Node1 { get; set; }
+    public string Node2 { get; set; }
+    public string Node3 { get; set; }
+    public Guid AlertId { get; set; }
+}

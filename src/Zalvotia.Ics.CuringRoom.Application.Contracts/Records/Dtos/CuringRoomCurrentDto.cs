@@ -1,0 +1,14 @@
+using Volo.Abp.Application.Dtos;
+
+namespace Zalvotia.Ics.CuringRoom.Records.Dtos;
+
+public class CuringRoomCurrentDto : EntityDto<string>
+{
+    public Guid? ClientId { get; set; }
+    public string DeviceNo { get; set; }
+    public string NodeNo { get; set; }
+    public double Temperature { get; set; }
+    public double Humidity { get; set; }
+    public DateTime ClientTime { get; set; }
+    public DateTime ServerTime { get; set; }
+}

@@ -1,0 +1,12 @@
+using Volo.Abp.Application.Dtos;
+
+namespace Zalvotia.Ics.CuringRoom.Records.Dtos;
+
+public class CuringRoomRecordPagedAndSortedResultRequestDto : PagedAndSortedResultRequestDto
+{
+    public Guid? ClientId { get; set; }
+    public DateTime BeginDate { get; set; }
+    public DateTime EndDate { get; set; }
+    public DateTime? StartTime { get; set; }
+    public DateTime? EndTime { get; set; }
+}

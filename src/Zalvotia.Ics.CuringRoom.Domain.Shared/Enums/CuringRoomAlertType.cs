@@ -1,0 +1,8 @@
+namespace Zalvotia.Ics.CuringRoom.Enums;
+
+public enum CuringRoomAlertType
+{
+    MaxTemperature,
+    MinTemperature,
+    MinHumidity
+}

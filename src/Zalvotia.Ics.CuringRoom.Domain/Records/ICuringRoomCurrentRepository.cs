@@ -1,0 +1,7 @@
+using Volo.Abp.Domain.Repositories;
+
+namespace Zalvotia.Ics.CuringRoom.Records;
+
+public interface ICuringRoomCurrentRepository : IRepository<CuringRoomCurrent, string>
+{
+}

@@ -1,0 +1,32 @@
+using Microsoft.EntityFrameworkCore;
+using Microsoft.Extensions.Caching.Memory;
+using Volo.Abp.DependencyInjection;
+using Volo.Abp.Domain.Repositories.EntityFrameworkCore;
+using Volo.Abp.EventBus.Local;
+using Zalvotia.Ics.CuringRoom.Clients;
+
+namespace Zalvotia.Ics.CuringRoom.EntityFrameworkCore.Repositories;
+
+public class CuringRoomClientRepository : EfCoreRepository<CuringRoomDbContext, CuringRoomClient, Guid>,
+    ICuringRoomClientRepository, ITransientDependency
+{
+    private readonly IMemoryCache _cache;
+
+    public CuringRoomClientRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus, IMemoryCache cache)
+        : base(dbContext, localEventBus)
+    {
+        _cache = cache;
+    }
+
+    public Task<List<CuringRoomClient>> GetListByAlertIdAsync(Guid alertId) =>
+        DbSet.Where(x => x.AlertId == alertId).ToListAsync();
+
+    public Task<CuringRoomClient> GetCacheAsync(string deviceNo) =>
+        _cache.GetOrCreateAsync("CuringRoomClient:" + deviceNo, _ => FindAsync(x => x.DeviceNo == deviceNo));
+
+    public Task RemoveCacheAsync(string deviceNo)
+    {
+        _cache.Remove("CuringRoomClient:" + deviceNo);
+        return Task.CompletedTask;
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for ABP's Volo.Abp.EntityFrameworkCore package (not served here): a repository on an EF Core
+// DbContext that publishes EntityChangedEventData<TEntity> on the local event bus for each entity it
+// inserts, updates or deletes, before SaveChanges, so that what a handler changes is saved with it.
+using System.Linq.Expressions;
+using Microsoft.EntityFrameworkCore;
+using Volo.Abp.Domain.Entities;
+using Volo.Abp.Domain.Entities.Events;
+using Volo.Abp.EventBus.Local;
+
+namespace Volo.Abp.Domain.Repositories.EntityFrameworkCore;
+
+public abstract class EfCoreRepository<TDbContext, TEntity, TKey>(TDbContext dbContext, ILocalEventBus localEventBus)
+    : IRepository<TEntity, TKey>, IAsyncQueryableExecuter
+    where TDbContext : DbContext
+    where TEntity : Entity<TKey>
+{
+    protected TDbContext DbContext { get; } = dbContext;
+    protected DbSet<TEntity> DbSet => DbContext.Set<TEntity>();
+    public IAsyncQueryableExecuter AsyncExecuter => this;
+
+    public Task<int> CountAsync<T>(IQueryable<T> queryable) => queryable.CountAsync();
+    public Task<List<T>> ToListAsync<T>(IQueryable<T> queryable) => queryable.ToListAsync();
+
+    public Task<IQueryable<TEntity>> GetQueryableAsync() => Task.FromResult<IQueryable<TEntity>>(DbSet);
+    public Task<List<TEntity>> GetListAsync() => DbSet.ToListAsync();
+    public async Task<TEntity> GetAsync(TKey id) => await FindAsync(id) ?? throw new EntityNotFoundException(typeof(TEntity), id);
+    public async Task<TEntity> GetAsync(Expression<Func<TEntity, bool>> predicate) =>
+        await FindAsync(predicate) ?? throw new EntityNotFoundException(typeof(TEntity));
+    public async Task<TEntity> FindAsync(TKey id) => await DbSet.FindAsync(id);
+    public Task<TEntity> FindAsync(Expression<Func<TEntity, bool>> predicate) => DbSet.FirstOrDefaultAsync(predicate);
+
+    public async Task<TEntity> InsertAsync(TEntity entity)
+    {
+        await SaveAsync([entity], DbSet.Add);
+        return entity;
+    }
+
+    public async Task<TEntity> UpdateAsync(TEntity entity)
+    {
+        await SaveAsync([entity], DbSet.Update);
+        return entity;
+    }
+
+    public Task UpdateManyAsync(IEnumerable<TEntity> entities) => SaveAsync(entities, DbSet.Update);
+
+    public async Task DeleteAsync(TKey id)
+    {
+        var entity = await FindAsync(id);
+        if (entity != null)
+        {
+            await SaveAsync([entity], DbSet.Remove);
+        }
+    }
+
+    private async Task SaveAsync(IEnumerable<TEntity> entities, Func<TEntity, object> change)
+    {
+        foreach (var entity in entities)
+        {
+            change(entity);
+            await localEventBus.PublishAsync(new EntityChangedEventData<TEntity>(entity));
+        }
+        await DbContext.SaveChangesAsync();
+    }
+}
