@@ -29,30 +29,19 @@ public abstract class EfCoreRepository<TDbContext, TEntity, TKey>(TDbContext dbC
     public async Task<TEntity> FindAsync(TKey id) => await DbSet.FindAsync(id);
     public Task<TEntity> FindAsync(Expression<Func<TEntity, bool>> predicate) => DbSet.FirstOrDefaultAsync(predicate);
 
-    public async Task<TEntity> InsertAsync(TEntity entity)
-    {
-        await SaveAsync([entity], DbSet.Add);
-        return entity;
-    }
-
-    public async Task<TEntity> UpdateAsync(TEntity entity)
-    {
-        await SaveAsync([entity], DbSet.Update);
-        return entity;
-    }
-
-    public Task UpdateManyAsync(IEnumerable<TEntity> entities) => SaveAsync(entities, DbSet.Update);
+    public Task<TEntity> InsertAsync(TEntity entity) => SaveAsync(DbSet.Add, entity);
+    public Task<TEntity> UpdateAsync(TEntity entity) => SaveAsync(DbSet.Update, entity);
+    public Task UpdateManyAsync(IEnumerable<TEntity> entities) => SaveAsync(DbSet.Update, [.. entities]);
 
     public async Task DeleteAsync(TKey id)
     {
-        var entity = await FindAsync(id);
-        if (entity != null)
+        if (await FindAsync(id) is { } entity)
         {
-            await SaveAsync([entity], DbSet.Remove);
+            await SaveAsync(DbSet.Remove, entity);
         }
     }
 
-    private async Task SaveAsync(IEnumerable<TEntity> entities, Func<TEntity, object> change)
+    private async Task<TEntity> SaveAsync(Func<TEntity, object> change, params TEntity[] entities)
     {
         foreach (var entity in entities)
         {
@@ -60,5 +49,6 @@ public abstract class EfCoreRepository<TDbContext, TEntity, TKey>(TDbContext dbC
             await localEventBus.PublishAsync(new EntityChangedEventData<TEntity>(entity));
         }
         await DbContext.SaveChangesAsync();
+        return entities.FirstOrDefault();
     }
 }

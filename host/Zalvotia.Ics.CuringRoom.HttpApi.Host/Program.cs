@@ -1,6 +1,4 @@
-// The platform that loads this module is not to be had, so this host does its part: it loads the module,
-// its database and the SMS stand-in, and maps each app service method to the route that ABP's automatic
-// API controllers would give it.
+// Stands in for the platform that loads the module: routes as ABP's automatic API controllers give them.
 using Volo.Abp;
 using Volo.Abp.Application.Dtos;
 using Volo.Abp.Application.Services;
@@ -87,7 +85,7 @@ RouteGroupBuilder MapCrud<TService, TDto, TKey, TInput>(string name)
     return group;
 }
 
-// Query strings bind leniently, as ABP's controllers do: what is missing keeps the DTO's default.
+// What the query string lacks keeps the DTO's default, as in ABP's controllers.
 static T FromQuery<T>(HttpRequest request) where T : new()
 {
     var input = new T();

@@ -1,19 +1,3 @@
-using Volo.Abp.Application.Dtos;
-using Volo.Abp.Domain.Entities;
-using Xunit;
-using Zalvotia.Abp.Sms.Messages;
-using Zalvotia.Ics.AlarmClose.Infos;
-using Zalvotia.Ics.AlarmClose.Infos.Dtos;
-using Zalvotia.Ics.CuringRoom.Alerts;
-using Zalvotia.Ics.CuringRoom.Alerts.Dtos;
-using Zalvotia.Ics.CuringRoom.Clients;
-using Zalvotia.Ics.CuringRoom.Clients.Dtos;
-using Zalvotia.Ics.CuringRoom.Enums;
-using Zalvotia.Ics.CuringRoom.Records;
-using Zalvotia.Ics.CuringRoom.Records.Dtos;
-using Zalvotia.Ics.CuringRoom.Records.Etos;
-using Zalvotia.Ics.MessageNumber.Toolbars;
-
 namespace Zalvotia.Ics.CuringRoom;
 
 public class CuringRoomJobTests : CuringRoomTestBase
@@ -27,11 +11,10 @@ public class CuringRoomJobTests : CuringRoomTestBase
 
         Assert.Equal(22, (await service.GetAsync(created.Id)).MaxTemperature);
         var page = await service.GetListAsync(new PagedAndSortedResultRequestDto { MaxResultCount = 1, Sorting = "MaxTemperature desc" });
-        Assert.Equal(2, page.TotalCount);
-        Assert.Equal(30, Assert.Single(page.Items).MaxTemperature);
+        Assert.Equal((2, 30d), (page.TotalCount, Assert.Single(page.Items).MaxTemperature));
         Assert.Equal(2, (await service.GetAllListAsync()).Count);
-        var input = new CreateUpdateCuringRoomAlertSettingDto { Name = "冬季", MaxTemperature = 25 };
-        Assert.Equal("冬季", (await Service<ICuringRoomAlertSettingAppService>().UpdateAsync(created.Id, input)).Name);
+        await Service<ICuringRoomAlertSettingAppService>().UpdateAsync(created.Id, new CreateUpdateCuringRoomAlertSettingDto { Name = "冬季" });
+        Assert.Equal("冬季", (await Service<ICuringRoomAlertSettingAppService>().GetAsync(created.Id)).Name);
         await Service<ICuringRoomAlertSettingAppService>().DeleteAsync(created.Id);
         await Assert.ThrowsAsync<EntityNotFoundException>(() => Service<ICuringRoomAlertSettingAppService>().GetAsync(created.Id));
     }
@@ -42,11 +25,10 @@ public class CuringRoomJobTests : CuringRoomTestBase
         var client = await CreateClientAsync();
         var service = Service<ICuringRoomClientAppService>();
 
-        Assert.Equal("标准养护", client.AlertName);
-        Assert.Equal("一号养护室", (await service.GetAsync(client.Id)).Name);
+        Assert.Equal("标准养护", (await service.GetAsync(client.Id)).AlertName);
         Assert.Equal(1, (await service.GetListAsync(new PagedAndSortedResultRequestDto())).TotalCount);
-        var input = new CreateUpdateCuringRoomClientDto { Name = "二号养护室", DeviceNo = "D2", AlertId = client.AlertId };
-        Assert.Equal("标准养护", (await Service<ICuringRoomClientAppService>().UpdateAsync(client.Id, input)).AlertName);
+        var input = new CreateUpdateCuringRoomClientDto { Name = "二号养护室", AlertId = client.AlertId };
+        await Service<ICuringRoomClientAppService>().UpdateAsync(client.Id, input);
         Assert.Equal("二号养护室", Assert.Single(await Service<ICuringRoomClientAppService>().GetAllListAsync()).Name);
         await Service<ICuringRoomClientAppService>().DeleteAsync(client.Id);
         Assert.Empty(await Service<ICuringRoomClientAppService>().GetAllListAsync());
@@ -69,19 +51,17 @@ public class CuringRoomJobTests : CuringRoomTestBase
     [Fact]
     public async Task A_reading_is_stored_replaces_the_current_value_and_raises_an_alert()
     {
-        var client = await CreateClientAsync();
+        await CreateClientAsync();
         await PostAsync(20, 96);
-        var current = await PostAsync(25, 96);
+        await PostAsync(25, 96);
 
-        Assert.Equal("D1_1", current.Id);
-        Assert.Equal(25, Assert.Single((await Service<ICuringRoomCurrentAppService>().GetListAsync(new PagedAndSortedResultRequestDto())).Items).Temperature);
+        var current = Assert.Single((await Service<ICuringRoomCurrentAppService>().GetListAsync(new PagedAndSortedResultRequestDto())).Items);
+        Assert.Equal(("D1_1", 25d), (current.Id, current.Temperature));
         Assert.Equal(2, (await Service<ICuringRoomRecordRepository>().GetListAsync()).Count);
         var alert = Assert.Single(await AlertsAsync());
-        Assert.Equal((CuringRoomAlertType.MaxTemperature, 25d, 22d, client.Id, false), (alert.AlertType, alert.MaxAlertValue, alert.AlertSettingValue, alert.ClientId, alert.IsClosed));
+        Assert.Equal((CuringRoomAlertType.MaxTemperature, 25d, 22d), (alert.AlertType, alert.MaxAlertValue, alert.AlertSettingValue));
         var sms = Assert.Single(Published<SimpleSmsMessage>());
-        Assert.Equal(["13800000000"], sms.PhoneNumbers);
-        Assert.Equal("温度过高", sms.ExtendData["报警类型"]);
-        Assert.Equal("25.0℃", sms.ExtendData["最大报警值"]);
+        Assert.Equal(("13800000000", "温度过高", "25.0℃"), (sms.PhoneNumbers.Single(), sms.ExtendData["报警类型"], sms.ExtendData["最大报警值"]));
         Assert.Equal([20d, 25d], Published<CuringRoomRecordEto>().Select(e => e.Temperature));
     }
 

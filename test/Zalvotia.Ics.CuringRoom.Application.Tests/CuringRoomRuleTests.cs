@@ -1,14 +1,3 @@
-using Volo.Abp.Authorization;
-using Xunit;
-using Zalvotia.Abp.Sms.Messages;
-using Zalvotia.Ics.AlarmClose.Infos;
-using Zalvotia.Ics.CuringRoom.Alerts;
-using Zalvotia.Ics.CuringRoom.Clients;
-using Zalvotia.Ics.CuringRoom.Enums;
-using Zalvotia.Ics.CuringRoom.Records;
-using Zalvotia.Ics.CuringRoom.Records.Etos;
-using Zalvotia.Ics.MessageNumber.Toolbars;
-
 namespace Zalvotia.Ics.CuringRoom;
 
 public class CuringRoomRuleTests : CuringRoomTestBase

@@ -1,29 +1,33 @@
-using Microsoft.Data.Sqlite;
-using Microsoft.Extensions.Configuration;
-using Microsoft.Extensions.DependencyInjection;
-using Volo.Abp;
-using Volo.Abp.DependencyInjection;
-using Volo.Abp.EventBus;
-using Volo.Abp.Modularity;
-using Xunit;
-using Zalvotia.Abp.Sms.Messages;
-using Zalvotia.Ics.CuringRoom.Alerts;
-using Zalvotia.Ics.CuringRoom.Alerts.Dtos;
-using Zalvotia.Ics.CuringRoom.Clients;
-using Zalvotia.Ics.CuringRoom.Clients.Dtos;
-using Zalvotia.Ics.CuringRoom.EntityFrameworkCore;
-using Zalvotia.Ics.CuringRoom.Records;
-using Zalvotia.Ics.CuringRoom.Records.Dtos;
-using Zalvotia.Ics.CuringRoom.Records.Etos;
+global using Microsoft.Data.Sqlite;
+global using Microsoft.Extensions.Configuration;
+global using Microsoft.Extensions.DependencyInjection;
+global using Volo.Abp;
+global using Volo.Abp.Application.Dtos;
+global using Volo.Abp.Authorization;
+global using Volo.Abp.DependencyInjection;
+global using Volo.Abp.Domain.Entities;
+global using Volo.Abp.EventBus;
+global using Volo.Abp.Modularity;
+global using Xunit;
+global using Zalvotia.Abp.Sms.Messages;
+global using Zalvotia.Ics.AlarmClose.Infos;
+global using Zalvotia.Ics.AlarmClose.Infos.Dtos;
+global using Zalvotia.Ics.CuringRoom.Alerts;
+global using Zalvotia.Ics.CuringRoom.Alerts.Dtos;
+global using Zalvotia.Ics.CuringRoom.Clients;
+global using Zalvotia.Ics.CuringRoom.Clients.Dtos;
+global using Zalvotia.Ics.CuringRoom.EntityFrameworkCore;
+global using Zalvotia.Ics.CuringRoom.Enums;
+global using Zalvotia.Ics.CuringRoom.Records;
+global using Zalvotia.Ics.CuringRoom.Records.Dtos;
+global using Zalvotia.Ics.CuringRoom.Records.Etos;
+global using Zalvotia.Ics.MessageNumber.Toolbars;
 
 namespace Zalvotia.Ics.CuringRoom;
 
 [DependsOn(typeof(CuringRoomApplicationModule), typeof(CuringRoomEntityFrameworkCoreModule))]
 public class CuringRoomTestModule : AbpModule;
 
-/// <summary>
-/// Keeps the SMS messages and record ETOs that the module publishes.
-/// </summary>
 public class PublishedEvents : ILocalEventHandler<SimpleSmsMessage>, ILocalEventHandler<CuringRoomRecordEto>, ISingletonDependency
 {
     public List<object> Events { get; } = [];
@@ -39,9 +43,7 @@ public class PublishedEvents : ILocalEventHandler<SimpleSmsMessage>, ILocalEvent
     }
 }
 
-/// <summary>
-/// Each test gets its own application, on its own in-memory database, with the host's appsettings.json.
-/// </summary>
+// Each test gets its own application and in-memory database, with the host's appsettings.json.
 public abstract class CuringRoomTestBase : IAsyncLifetime
 {
     private readonly SqliteConnection _connection;
@@ -70,9 +72,7 @@ public abstract class CuringRoomTestBase : IAsyncLifetime
         _connection.Dispose();
     }
 
-    /// <summary>
-    /// Resolves a service in a new scope, as the host does for each request.
-    /// </summary>
+    // A new scope for each call, as the host makes for each request.
     protected T Service<T>() => _application.ServiceProvider.CreateScope().ServiceProvider.GetRequiredService<T>();
 
     protected List<T> Published<T>() => Service<PublishedEvents>().Events.OfType<T>().ToList();
@@ -86,10 +86,10 @@ public abstract class CuringRoomTestBase : IAsyncLifetime
             Name = "标准养护", MaxTemperature = maxTemperature, MinTemperature = 18, MinHumidity = 95, MsnNumbers = msnNumbers
         });
 
-    protected async Task<CuringRoomClientDto> CreateClientAsync(double maxTemperature = 22, string msnNumbers = "13800000000", string deviceNo = "D1") =>
+    protected async Task<CuringRoomClientDto> CreateClientAsync(double maxTemperature = 22, string msnNumbers = "13800000000") =>
         await Service<ICuringRoomClientAppService>().CreateAsync(new CreateUpdateCuringRoomClientDto
         {
-            Name = "一号养护室", DeviceNo = deviceNo, Node1 = "1", Node2 = "2", AlertId = (await CreateSettingAsync(maxTemperature, msnNumbers)).Id
+            Name = "一号养护室", DeviceNo = "D1", Node1 = "1", Node2 = "2", AlertId = (await CreateSettingAsync(maxTemperature, msnNumbers)).Id
         });
 
     protected Task<CuringRoomCurrentDto> PostAsync(double temperature, double humidity, string nodeNo = "1", string deviceNo = "D1",

@@ -14,16 +14,10 @@ public class CuringRoomAlertRecord : Entity<Guid>, IMultiTenant
     public CuringRoomAlertType AlertType { get; set; }
     public double AlertSettingValue { get; set; }
 
-    /// <summary>
-    /// The worst reading of the alert: the highest for MaxTemperature, the lowest for the others.
-    /// </summary>
     public double MaxAlertValue { get; set; }
     public DateTime BeginTime { get; set; }
     public DateTime EndTime { get; set; }
 
-    /// <summary>
-    /// Duration in seconds, from BeginTime to EndTime.
-    /// </summary>
     public long AlertTime { get; set; }
     public DateTime LastSendSnsTime { get; set; }
     public bool IsClosed { get; set; }

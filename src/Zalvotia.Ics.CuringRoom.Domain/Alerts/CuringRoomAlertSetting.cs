@@ -9,8 +9,6 @@ public class CuringRoomAlertSetting : Entity<Guid>
     public double MinTemperature { get; set; }
     public double MinHumidity { get; set; }
 
-    /// <summary>
-    /// Phone numbers that get the alert SMS, separated by commas.
-    /// </summary>
+    // Phone numbers for the alert SMS, separated by commas.
     public string MsnNumbers { get; set; }
 }

@@ -5,15 +5,10 @@ namespace Zalvotia.Ics.CuringRoom.Alerts;
 
 public interface ICuringRoomAlertRecordRepository : IRepository<CuringRoomAlertRecord, Guid>
 {
-    /// <summary>
-    /// The open alert of a device and alert type, kept in memory until its EndTime; null when there is none.
-    /// </summary>
+    // The alert of a device and type, kept until its EndTime; null when there is none.
     Task<CuringRoomAlertRecord> GetCacheAsync(string deviceNo, CuringRoomAlertType alertType);
 
     Task SetCacheAsync(string deviceNo, CuringRoomAlertType alertType, CuringRoomAlertRecord record);
 
-    /// <summary>
-    /// A new alert record, not yet saved.
-    /// </summary>
     Task<CuringRoomAlertRecord> GetEmptyAsync();
 }

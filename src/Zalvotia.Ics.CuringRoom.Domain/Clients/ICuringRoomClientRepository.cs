@@ -6,9 +6,6 @@ public interface ICuringRoomClientRepository : IRepository<CuringRoomClient, Gui
 {
     Task<List<CuringRoomClient>> GetListByAlertIdAsync(Guid alertId);
 
-    /// <summary>
-    /// The client of a device, kept in memory until RemoveCacheAsync.
-    /// </summary>
     Task<CuringRoomClient> GetCacheAsync(string deviceNo);
 
     Task RemoveCacheAsync(string deviceNo);

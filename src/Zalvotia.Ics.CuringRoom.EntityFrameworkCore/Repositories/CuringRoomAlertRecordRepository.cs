@@ -7,24 +7,16 @@ using Zalvotia.Ics.CuringRoom.Enums;
 
 namespace Zalvotia.Ics.CuringRoom.EntityFrameworkCore.Repositories;
 
-public class CuringRoomAlertRecordRepository : EfCoreRepository<CuringRoomDbContext, CuringRoomAlertRecord, Guid>,
-    ICuringRoomAlertRecordRepository, ITransientDependency
+public class CuringRoomAlertRecordRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus, IMemoryCache cache)
+    : EfCoreRepository<CuringRoomDbContext, CuringRoomAlertRecord, Guid>(dbContext, localEventBus), ICuringRoomAlertRecordRepository, ITransientDependency
 {
-    private readonly IMemoryCache _cache;
-
-    public CuringRoomAlertRecordRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus, IMemoryCache cache)
-        : base(dbContext, localEventBus)
-    {
-        _cache = cache;
-    }
-
     public Task<CuringRoomAlertRecord> GetCacheAsync(string deviceNo, CuringRoomAlertType alertType) =>
-        Task.FromResult(_cache.Get<CuringRoomAlertRecord>($"CuringRoomAlertRecord:{deviceNo}:{alertType}"));
+        Task.FromResult(cache.Get<CuringRoomAlertRecord>($"CuringRoomAlertRecord:{deviceNo}:{alertType}"));
 
     // Kept until the alert's EndTime, so a reading after that opens a new alert.
     public Task SetCacheAsync(string deviceNo, CuringRoomAlertType alertType, CuringRoomAlertRecord record)
     {
-        _cache.Set($"CuringRoomAlertRecord:{deviceNo}:{alertType}", record, new DateTimeOffset(record.EndTime));
+        cache.Set($"CuringRoomAlertRecord:{deviceNo}:{alertType}", record, new DateTimeOffset(record.EndTime));
         return Task.CompletedTask;
     }
 

@@ -7,26 +7,18 @@ using Zalvotia.Ics.CuringRoom.Clients;
 
 namespace Zalvotia.Ics.CuringRoom.EntityFrameworkCore.Repositories;
 
-public class CuringRoomClientRepository : EfCoreRepository<CuringRoomDbContext, CuringRoomClient, Guid>,
-    ICuringRoomClientRepository, ITransientDependency
+public class CuringRoomClientRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus, IMemoryCache cache)
+    : EfCoreRepository<CuringRoomDbContext, CuringRoomClient, Guid>(dbContext, localEventBus), ICuringRoomClientRepository, ITransientDependency
 {
-    private readonly IMemoryCache _cache;
-
-    public CuringRoomClientRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus, IMemoryCache cache)
-        : base(dbContext, localEventBus)
-    {
-        _cache = cache;
-    }
-
     public Task<List<CuringRoomClient>> GetListByAlertIdAsync(Guid alertId) =>
         DbSet.Where(x => x.AlertId == alertId).ToListAsync();
 
     public Task<CuringRoomClient> GetCacheAsync(string deviceNo) =>
-        _cache.GetOrCreateAsync("CuringRoomClient:" + deviceNo, _ => FindAsync(x => x.DeviceNo == deviceNo));
+        cache.GetOrCreateAsync("CuringRoomClient:" + deviceNo, _ => FindAsync(x => x.DeviceNo == deviceNo));
 
     public Task RemoveCacheAsync(string deviceNo)
     {
-        _cache.Remove("CuringRoomClient:" + deviceNo);
+        cache.Remove("CuringRoomClient:" + deviceNo);
         return Task.CompletedTask;
     }
 }

@@ -5,11 +5,7 @@ using Zalvotia.Ics.CuringRoom.Records;
 
 namespace Zalvotia.Ics.CuringRoom.EntityFrameworkCore.Repositories;
 
-public class CuringRoomCurrentRepository : EfCoreRepository<CuringRoomDbContext, CuringRoomCurrent, string>,
-    ICuringRoomCurrentRepository, ITransientDependency
+public class CuringRoomCurrentRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus)
+    : EfCoreRepository<CuringRoomDbContext, CuringRoomCurrent, string>(dbContext, localEventBus), ICuringRoomCurrentRepository, ITransientDependency
 {
-    public CuringRoomCurrentRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus)
-        : base(dbContext, localEventBus)
-    {
-    }
 }

@@ -5,11 +5,7 @@ using Zalvotia.Ics.CuringRoom.Records;
 
 namespace Zalvotia.Ics.CuringRoom.EntityFrameworkCore.Repositories;
 
-public class CuringRoomRecordRepository : EfCoreRepository<CuringRoomDbContext, CuringRoomRecord, Guid>,
-    ICuringRoomRecordRepository, ITransientDependency
+public class CuringRoomRecordRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus)
+    : EfCoreRepository<CuringRoomDbContext, CuringRoomRecord, Guid>(dbContext, localEventBus), ICuringRoomRecordRepository, ITransientDependency
 {
-    public CuringRoomRecordRepository(CuringRoomDbContext dbContext, ILocalEventBus localEventBus)
-        : base(dbContext, localEventBus)
-    {
-    }
 }

@@ -5,9 +5,6 @@ namespace Zalvotia.Ics.CuringRoom.Alerts.Dtos;
 public class CreateUpdateCuringRoomAlertRecordDto
 {
     public Guid ClientId { get; set; }
-    public Guid AlertId { get; set; }
     public CuringRoomAlertType AlertType { get; set; }
     public double MaxAlertValue { get; set; }
-    public DateTime BeginTime { get; set; }
-    public DateTime EndTime { get; set; }
 }
