@@ -1,6 +1,6 @@
 // Stand-in for ABP's Volo.Abp.EntityFrameworkCore package (not served here): a repository on an EF Core
-// DbContext that publishes EntityChangedEventData<TEntity> on the local event bus for each entity it
-// inserts, updates or deletes, before SaveChanges, so that what a handler changes is saved with it.
+// DbContext that publishes EntityChangedEventData<TEntity> (EntityDeletedEventData<TEntity> on a delete) on
+// the local event bus for each entity it inserts, updates or deletes, before SaveChanges, so that what a handler changes is saved with it.
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.Domain.Entities;
@@ -46,7 +46,8 @@ public abstract class EfCoreRepository<TDbContext, TEntity, TKey>(TDbContext dbC
         foreach (var entity in entities)
         {
             change(entity);
-            await localEventBus.PublishAsync(new EntityChangedEventData<TEntity>(entity));
+            await localEventBus.PublishAsync(DbContext.Entry(entity).State == EntityState.Deleted
+                ? new EntityDeletedEventData<TEntity>(entity) : new EntityChangedEventData<TEntity>(entity));
         }
         await DbContext.SaveChangesAsync();
         return entities.FirstOrDefault();

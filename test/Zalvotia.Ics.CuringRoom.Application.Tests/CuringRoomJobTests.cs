@@ -27,6 +27,9 @@ public class CuringRoomJobTests : CuringRoomTestBase
 
         Assert.Equal("标准养护", (await service.GetAsync(client.Id)).AlertName);
         Assert.Equal(1, (await service.GetListAsync(new PagedAndSortedResultRequestDto())).TotalCount);
+        await Service<ICuringRoomAlertSettingAppService>().DeleteAsync(client.AlertId);
+        await PostAsync(25, 90);
+        Assert.Empty(await AlertsAsync());
         var input = new CreateUpdateCuringRoomClientDto { Name = "二号养护室", AlertId = client.AlertId };
         await Service<ICuringRoomClientAppService>().UpdateAsync(client.Id, input);
         Assert.Equal("二号养护室", Assert.Single(await Service<ICuringRoomClientAppService>().GetAllListAsync()).Name);

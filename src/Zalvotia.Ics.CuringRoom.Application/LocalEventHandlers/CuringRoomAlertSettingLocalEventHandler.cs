@@ -48,10 +48,10 @@ public class CuringRoomAlertSettingLocalEventHandler : ILocalEventHandler<Entity
                         client.AlertName = entity.Name;
                     }
                     // Skipped when no client references the setting, but the cache is refreshed
-                    // either way.
+                    // either way; a deleted setting is cached as absent.
                     await _curingRoomClientRepository.UpdateManyAsync(clients);
                 }
-                await _curingRoomAlertSettingRepository.SetCacheAsync(entity.Id, entity);
+                await _curingRoomAlertSettingRepository.SetCacheAsync(entity.Id, eventData is EntityDeletedEventData<CuringRoomAlertSetting> ? null : entity);
                 _logger.LogInformation("CuringRoomAlertSettingLocalEventHandler 数据更新成功");
             }
         }

@@ -39,9 +39,9 @@ public class CuringRoomClientLocalEventHandler : ILocalEventHandler<EntityChange
             // left as it is.
             if (curingRoomClient.AlertId != Guid.Empty)
             {
-                // GetAsync throws when no setting has this id, so the null check below never takes
-                // the else path.
-                var curingRoomAlertSetting = await _curingRoomAlertSettingRepository.GetAsync(curingRoomClient.AlertId);
+                // FindAsync gives null when no setting has this id (it was deleted), and AlertName is
+                // then left as it is.
+                var curingRoomAlertSetting = await _curingRoomAlertSettingRepository.FindAsync(curingRoomClient.AlertId);
                 if (curingRoomAlertSetting != null)
                 {
                     curingRoomClient.AlertName = curingRoomAlertSetting.Name;

@@ -89,18 +89,19 @@ public class CuringRoomCurrentAppService :
                 if (roomClient.AlertId != Guid.Empty)
                 {
                     var alertSetting = await _curingRoomAlertSettingRepository.GetCacheAsync(roomClient.AlertId);
+                    // A deleted setting (null) turns every check off.
                     // A maximum temperature of zero or less turns that check off. The two minimum
                     // checks ignore readings of zero or less, so a zero reading never raises a
                     // low-value alert.
-                    if ((alertSetting.MaxTemperature > 0 && alertSetting.MaxTemperature < input.Temperature))
+                    if ((alertSetting?.MaxTemperature > 0 && alertSetting.MaxTemperature < input.Temperature))
                     {
                         await UpdateAlertRecordAsync(roomClient, alertSetting, CuringRoomAlertType.MaxTemperature, input.Temperature);
                     }
-                    if (input.Temperature > 0 &&  alertSetting.MinTemperature > input.Temperature)
+                    if (input.Temperature > 0 &&  alertSetting?.MinTemperature > input.Temperature)
                     {
                         await UpdateAlertRecordAsync(roomClient, alertSetting, CuringRoomAlertType.MinTemperature, input.Temperature);
                     }
-                    if (input.Humidity > 0 && alertSetting.MinHumidity > input.Humidity)
+                    if (input.Humidity > 0 && alertSetting?.MinHumidity > input.Humidity)
                     {
                         await UpdateAlertRecordAsync(roomClient, alertSetting, CuringRoomAlertType.MinHumidity, input.Humidity);
                     }
