@@ -1,6 +1,7 @@
 // Stand-in for ABP's Volo.Abp.EntityFrameworkCore package (not served here): a repository on an EF Core
 // DbContext that publishes EntityChangedEventData<TEntity> (EntityDeletedEventData<TEntity> on a delete) on
-// the local event bus for each entity it inserts, updates or deletes, before SaveChanges, so that what a handler changes is saved with it.
+// the local event bus for each entity it inserts, updates or deletes, before SaveChanges, so that what a
+// handler changes is saved with it.
 using System.Linq.Expressions;
 using Microsoft.EntityFrameworkCore;
 using Volo.Abp.Domain.Entities;
