@@ -32,10 +32,7 @@ public class CuringRoomAlarmCloseAppService : CuringRoomAppService, IAlarmCloseA
 
     public virtual async Task<CloseInfoDto?> GetAsync(Guid id)
     {
-        var
-            x = await Repository.GetAsync(id);
-
-        return MapToDto(x);
+        return MapToDto(await Repository.GetAsync(id));
     }
 
     protected virtual CloseInfoDto MapToDto(CuringRoomAlertRecord entity)
@@ -61,9 +58,7 @@ public class CuringRoomAlarmCloseAppService : CuringRoomAppService, IAlarmCloseA
             return null;
         }
 
-        var cnt = await Repository.GetQueryableAsync();
-
-        var query = cnt;
+        var query = await Repository.GetQueryableAsync();
 
         var allCount = await Repository.AsyncExecuter.CountAsync(query);
         var closedCount = await Repository.AsyncExecuter.CountAsync(query.Where(_ => _.IsClosed));
