@@ -24,7 +24,7 @@ public class CuringRoomApplicationAutoMapperProfile : Profile
         CreateMap<CreateUpdateCuringRoomCurrentDto, CuringRoomCurrent>(MemberList.Source)
             .ForMember(dest => dest.Id, options =>
             {
-                options.MapFrom(((src, dest) => dest.DeviceNo + "_" + dest.NodeNo));
+                options.MapFrom((src, dest) => dest.DeviceNo + "_" + dest.NodeNo);
             });
         CreateMap<CreateUpdateCuringRoomCurrentDto, CuringRoomRecord>(MemberList.Source);
 

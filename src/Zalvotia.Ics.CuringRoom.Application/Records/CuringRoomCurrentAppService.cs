@@ -93,7 +93,7 @@ public class CuringRoomCurrentAppService :
                     // A maximum temperature of zero or less turns that check off. The two minimum
                     // checks ignore readings of zero or less, so a zero reading never raises a
                     // low-value alert.
-                    if ((alertSetting?.MaxTemperature > 0 && alertSetting.MaxTemperature < input.Temperature))
+                    if (alertSetting?.MaxTemperature > 0 && alertSetting.MaxTemperature < input.Temperature)
                     {
                         await UpdateAlertRecordAsync(roomClient, alertSetting, CuringRoomAlertType.MaxTemperature, input.Temperature);
                     }
@@ -262,11 +262,11 @@ public class CuringRoomCurrentAppService :
             // 10.0 = "1.5" hours.
             if (second >= 86400)
             {
-                alertTime = ((Convert.ToInt32(second / 8640) / 10.0)).ToString() + "天";
+                alertTime = (Convert.ToInt32(second / 8640) / 10.0).ToString() + "天";
             }
             else if (second >= 3600)
             {
-                alertTime = ((Convert.ToInt32(second / 360) / 10.0)).ToString() + "时";
+                alertTime = (Convert.ToInt32(second / 360) / 10.0).ToString() + "时";
             }
             else if (second >= 60)
             {
