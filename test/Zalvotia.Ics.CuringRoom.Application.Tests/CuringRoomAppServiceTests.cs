@@ -1,6 +1,6 @@
 namespace Zalvotia.Ics.CuringRoom;
 
-public class CuringRoomJobTests : CuringRoomTestBase
+public class CuringRoomAppServiceTests : CuringRoomTestBase
 {
     [Fact]
     public async Task Alert_settings_are_created_read_listed_updated_and_deleted()
